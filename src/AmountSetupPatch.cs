@@ -114,6 +114,7 @@ namespace SpawnConfigLateBundlesFix
                 {
                     string name = pr.PrefabName;
                     if (string.IsNullOrEmpty(name)) continue;
+                    if (Plugin.Verbose.Value) Plugin.Log.LogInfo("Enemigo escaneado: " + name);
                     // A name is missing only if it is non-empty, unknown to SpawnConfig and not
                     // already given up.
                     if (ListManager.spawnObjectsDict.ContainsKey(name)) continue;
